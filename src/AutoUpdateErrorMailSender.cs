@@ -44,17 +44,15 @@ namespace AutoUpdate2
             _sender = "autoupdate.support@vendor.example";
 
             // Only the first line of Mailsend.ini is read, and everything after the first "TO="
-            // becomes the receiver.
+            // becomes the receiver; a line without "TO=" is the receiver as it stands.
             var filePath = Path.Combine(AppContext.ApplicationPath, "Mailsend.ini");
             if (File.Exists(filePath))
             {
                 var fileContents = File.ReadAllLines(filePath);
                 if (fileContents.Length > 0)
                 {
-                    // When "TO=" is absent IndexOf returns -1, so the substring starts at index 2
-                    // and the first two characters of the line are dropped rather than the line
-                    // being rejected.
-                    _receiver = fileContents[0].Substring((fileContents[0].IndexOf("TO=") + 3));
+                    int toIndex = fileContents[0].IndexOf("TO=");
+                    _receiver = toIndex >= 0 ? fileContents[0].Substring(toIndex + 3) : fileContents[0];
                 }
             }
             else

@@ -180,8 +180,14 @@ namespace AutoUpdate2
 
             SelectOptions so = new SelectOptions();
             // ShowDialog blocks until the options dialog closes. Main then returns and the process
-            // ends, which releases the mutex.
+            // ends, which releases the mutex; after a new AutoUpdate was downloaded it starts first.
             so.ShowDialog();
+
+            if (AppDomain.CurrentDomain.GetData("RESTART") is bool restart && restart)
+            {
+                mutex.ReleaseMutex();
+                System.Diagnostics.Process.Start(Path.Combine(AppContext.ApplicationPath, "AutoUpdate2.exe"));
+            }
         }
 
         static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
@@ -265,8 +271,8 @@ namespace AutoUpdate2
             msg += ex.Message + "\n\n";
 
             // For an exception without an inner one, GetBaseException returns the exception
-            // itself. In that case the same message appears twice.
-            if (ex.GetBaseException() != null)
+            // itself, whose message is already shown.
+            if (ex.GetBaseException() != ex)
             {
                 msg += ex.GetBaseException().Message;
             }

@@ -317,6 +317,9 @@ namespace AutoUpdate2
                     lblSSrtIsn.Text = "OFF";
                     lnkSnapshotIsolationEnable.Enabled = true;
                 }
+
+                labelUserModeStatus.Text = _DAL.GetDatabaseUserMode();
+                lnkChangeUserMode.Visible = labelUserModeStatus.Text != "MULTI_USER";
             }
         }
 

@@ -16,7 +16,6 @@ namespace AutoUpdate2
         void DownloadAndApplySoftware()
         {
             Ionic.Zip.ZipFile zipFile = new Ionic.Zip.ZipFile();
-            zipFile.ExtractProgress += zipFile_ExtractProgress;
 
             string hqSWVersion = _versionManager.GetDBVersion();
             string localSWVersion = GetUnpaddedVersion(hqSWVersion);
@@ -49,6 +48,7 @@ namespace AutoUpdate2
             try
             {
                 zipFile = ZipFile.Read(downloadDestination);
+                zipFile.ExtractProgress += zipFile_ExtractProgress;
                 ResetApplyProgressBar(zipFile.Entries.Count, "Extracting files...");
                 zipFile.ExtractAll(AppContext.SWExtractPath, ExtractExistingFileAction.OverwriteSilently);
                 SetApplyProgressBar(zipFile.Entries.Count, "Files extracted");

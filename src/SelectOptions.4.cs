@@ -513,8 +513,17 @@ namespace AutoUpdate2
 
         private void lnkChangeUserMode_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            
-
+            try
+            {
+                _DAL.TakeDBToMultiUserMode();
+                labelUserModeStatus.Text = _DAL.GetDatabaseUserMode();
+                lnkChangeUserMode.Visible = labelUserModeStatus.Text != "MULTI_USER";
+            }
+            catch (Exception ex)
+            {
+                Logger.LogError(ex);
+                Program.ShowMessage("Database user mode could not be changed. Reason :" + Environment.NewLine + ex.Message, MessageBoxIcon.Error);
+            }
         }
 
         private void button1_Click(object sender, EventArgs e)
@@ -769,12 +778,11 @@ namespace AutoUpdate2
         private bool IsApplicableLicenseChecking()
         {
             //get application version
-            string version = GetUnpaddedVersion(_versionManager.GetSoftwareVersion());
-            string maxLicensingVer = "1.100.0";
+            string version = _versionManager.GetSoftwareVersion();
+            string maxLicensingVer = GetPaddedVersion("1.100.0");
 
-            // Compares text, not numbers: "1.2.0" sorts after "1.100.0" because '2' follows '1' at
-            // the third character. License checks apply only when the unpadded software version
-            // sorts after "1.100.0".
+            // Both sides are nine-digit, zero-padded versions, so the text comparison orders them
+            // by number. License checks apply only to software versions after 1.100.0.
             int ret = string.Compare(maxLicensingVer, version, true, CultureInfo.InvariantCulture);
 
             if (ret < 0)

@@ -339,7 +339,7 @@ namespace AutoUpdate2
             lblDatabase.Text = cnstr.DataSource + "; " + cnstr.InitialCatalog;
 
             if (AppContext.AppSettings.Settings.AllKeys.Contains("AutoUpdateTimeout")) //if exists setting then read it. else set 10 mins.
-                nudTimeout.Value = Convert.ToInt32(AppContext.AppSettings.Settings["AutoUpdateTimeOut"].Value);
+                nudTimeout.Value = Convert.ToInt32(AppContext.AppSettings.Settings["AutoUpdateTimeout"].Value);
             else
                 nudTimeout.Value = 600; // Set Timeout to 600 seconds (10 minutes)
 

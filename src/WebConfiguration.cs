@@ -34,10 +34,11 @@ namespace AutoUpdate2
                 if (ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
                     DataRow dr = ds.Tables[0].Rows[0];
-                    // The Port column is selected but never applied, so HostName must carry any
-                    // non-default port itself.
+                    // A Port value is appended to the host as "host,port".
                     SqlConnectionStringBuilder csb = new SqlConnectionStringBuilder();
                     csb.DataSource = dr["HostName"].ToString();
+                    if (!string.IsNullOrEmpty(dr["Port"].ToString()))
+                        csb.DataSource += "," + dr["Port"].ToString();
                     csb.UserID = dr["UserName"].ToString();
                     csb.Password = dr["Password"].ToString();
                     csb.InitialCatalog = dr["Database"].ToString();

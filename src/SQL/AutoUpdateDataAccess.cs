@@ -29,9 +29,8 @@ namespace AutoUpdate2.SQL
         /// </summary>
         public AutoUpdateDataAccess()
         {
-            // Unlike WebConfiguration, this requires the CommandTimeout key to exist; a missing
-            // key throws a NullReferenceException here.
-            string commandTime = AppContext.AppSettings.Settings["CommandTimeout"].Value;
+            // A missing or empty CommandTimeout key means 300 seconds, as in WebConfiguration.
+            string commandTime = AppContext.AppSettings.Settings["CommandTimeout"]?.Value;
             if (!string.IsNullOrEmpty(commandTime))
                 _commandTimeout = Convert.ToInt32(commandTime);
             else
@@ -629,15 +628,15 @@ namespace AutoUpdate2.SQL
         #endregion
 
         /// <summary>
-        /// The format strings use invariant patterns, but the ':' and '-' in them are still culture
-        /// separators. Without the time part, style 112 expects yyyyMMdd, for example 20240131.
+        /// The dates are formatted with the invariant culture, so the separators do not depend on the
+        /// machine's culture. Without the time part, style 112 expects yyyyMMdd, for example 20240131.
         /// </summary>
         private string CreateSQLDateString(DateTime dateToConvert, bool considerTimePart)
         {
             if (considerTimePart)
-                return "CONVERT(datetime, '" + dateToConvert.ToString("yyyy-MM-dd HH:mm:ss") + "', 20)";
+                return "CONVERT(datetime, '" + dateToConvert.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "', 20)";
             else
-                return "CONVERT(date, '" + dateToConvert.ToString("yyyyMMdd") + "', 112)";
+                return "CONVERT(date, '" + dateToConvert.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture) + "', 112)";
         }
 
         #region Concurrent Scheduler Stuff
