@@ -46,7 +46,16 @@ namespace System.ServiceProcess
             {
                 if (services == null)
                     return new ServiceController[0];
-                return services.GetSubKeyNames().Select(name => new ServiceController(name)).ToArray();
+                // Mono's registry keeps key names in lower case; the name as registered is the DisplayName.
+                return services.GetSubKeyNames().Select(name => new ServiceController(ServiceNameOf(services, name))).ToArray();
+            }
+        }
+
+        private static string ServiceNameOf(RegistryKey services, string keyName)
+        {
+            using (RegistryKey key = services.OpenSubKey(keyName))
+            {
+                return Convert.ToString(key.GetValue("DisplayName", keyName));
             }
         }
 

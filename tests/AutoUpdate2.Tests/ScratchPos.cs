@@ -38,11 +38,19 @@ namespace AutoUpdate2.Tests
             Directory.CreateDirectory(path);
             File.WriteAllText(Path.Combine(path, "VeldeBex.Config"), Config);
             Directory.SetCurrentDirectory(path);
-            typeof(AppContext).GetField("_currentConfiguration", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            ReloadConfiguration();
             AppContext.ApplicationPath = path;
             AppContext.ApplicationLogPath = path;
             AppContext.ApplicationLogFileName = "AutoUpdate";
             return path;
+        }
+
+        /// <summary>
+        /// Makes AppContext open VeldeBex.Config of the working directory again.
+        /// </summary>
+        public static void ReloadConfiguration()
+        {
+            typeof(AppContext).GetField("_currentConfiguration", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
     }
 }
