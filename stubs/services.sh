@@ -38,7 +38,7 @@ if ! port_open "$AU2_FTP_PORT"; then
     for dir in "$AU2_STATE"/ftproot/Updates/SWUpdates/*/; do
         (cd "$dir" && python3 -m zipfile -c "../$(basename "$dir").zip" * && cd .. && rm -rf "$dir")
     done
-    bash "$root/tests/ftp/start.sh" "$AU2_STATE/ftproot" "$AU2_FTP_PORT" >/dev/null
+    bash "$root/tests/ftp/start.sh" "$AU2_STATE/ftproot" "$AU2_FTP_PORT" $((AU2_FTP_PORT + 1)) $((AU2_FTP_PORT + 9)) >/dev/null
 fi
 
 if ! port_open "$AU2_S3_PORT"; then

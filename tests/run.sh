@@ -3,7 +3,7 @@
 # fresh data, and runs every test under Xvfb.
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
-export AU2_STATE=$(mktemp -d /tmp/au2-tests-XXXXXX) AU2_SQL_PORT=14334 AU2_FTP_PORT=2122 AU2_S3_PORT=4569
+export AU2_STATE=$(mktemp -d /tmp/au2-tests-XXXXXX) AU2_SQL_PORT=14334 AU2_FTP_PORT=2151 AU2_S3_PORT=4569
 dotnet build -c Release "$root/src/AutoUpdate2.csproj" >/dev/null
 dotnet build -c Release "$root/stubs/SqlServer/SqlServer.csproj" >/dev/null
 dotnet build -c Release "$root/tests/AutoUpdate2.Tests/AutoUpdate2.Tests.csproj" >/dev/null
