@@ -60,6 +60,9 @@ namespace AutoUpdate2.Tests
 
         public void Run(Action steps)
         {
+            // Main's named mutex goes away with its finalizer once the thread that owned it has ended.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             Exception failure = null;
             Thread thread = new Thread(() =>
             {
