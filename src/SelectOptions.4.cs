@@ -841,7 +841,7 @@ namespace AutoUpdate2
                         if (schedulerServiceIsRunning)
                         {
                             StopService(SCHEDULER_SERVICE_NAME);
-                            lblServiceStatus.Text = "Stop";
+                            lblServiceStatus.Text = "Stopped";
                             lnkServiceStartStop.Text = "Start";
                         }
                         if (licenseServiceIsRunning)
