@@ -68,8 +68,8 @@ namespace AutoUpdate2
         string pass = null;
 
         /// <summary>
-        /// Reports the host chosen by the last LoadDownloaderSource call on a mirror; it is not
-        /// updated when the source is IniFile or when the host comes from a constructor argument.
+        /// Reports the host chosen by the last LoadDownloaderSource call or constructor argument;
+        /// DownloaderHTTP sets it only for a mirror.
         /// </summary>
         public String HostInUse
         {

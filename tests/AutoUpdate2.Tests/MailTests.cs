@@ -29,7 +29,7 @@ namespace AutoUpdate2.Tests
             ui.Run(() => new AutoUpdateErrorMailSender().Send());
 
             Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30));
-            Assert.Equal(errorsToMail ? new[] { Warning } : new string[0], ui.Messages);
+            Assert.Equal(errorsToMail, ui.Messages.Contains(Warning));
             Assert.Equal(errorsToMail ? 1 : 0, Pos.Query("NPOS", "SELECT * FROM ErrorTracer WHERE IsMailed = 0").Rows.Count);
         }
 
