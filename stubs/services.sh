@@ -3,7 +3,7 @@
 # the SQL Server stand-in (databases created and seeded when new), the FTP update mirror (vsftpd) and
 # mirror 3 (s3rver), both holding the update files of tests/mirror. Source it after building; it exports
 # PATH (sqlcmd, powershell) and the AWS settings the S3 downloader reads.
-# Settings: AU2_STATE (folder for data and logs), AU2_SQL_PORT, AU2_FTP_PORT, AU2_S3_PORT.
+# Settings: AU2_STATE (folder for data, logs and Mono's registry), AU2_SQL_PORT, AU2_FTP_PORT, AU2_S3_PORT.
 root=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
 : "${AU2_STATE:=/tmp/autoupdate2}" "${AU2_SQL_PORT:=14333}" "${AU2_FTP_PORT:=2121}" "${AU2_S3_PORT:=4568}"
 export AU2_STATE AU2_SQL_PORT AU2_FTP_PORT AU2_S3_PORT
@@ -11,6 +11,8 @@ export AWS_ACCESS_KEY_ID=S3RVER AWS_SECRET_ACCESS_KEY=S3RVER AWS_REGION=us-east-
 export AWS_ENDPOINT_URL_S3="http://127.0.0.1:$AU2_S3_PORT"
 mkdir -p "$AU2_STATE/bin"
 export PATH="$AU2_STATE/bin:$PATH"
+# Mono's registry (HKLM: services and PowerShell) is kept with the state, apart from other runs.
+export MONO_REGISTRY_PATH="$AU2_STATE/registry"
 
 port_open() { (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
 
