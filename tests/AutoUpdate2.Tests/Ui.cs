@@ -60,6 +60,9 @@ namespace AutoUpdate2.Tests
 
         public void Run(Action steps)
         {
+            // Main's named mutex goes away with its finalizer once the thread that owned it has ended.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             Exception failure = null;
             Thread thread = new Thread(() =>
             {
@@ -95,15 +98,23 @@ namespace AutoUpdate2.Tests
                     {
                         started = true;
                         Window = window;
-                        try
+                        // The steps run from a timer of their own: Mono does not tick a timer again while its Tick runs,
+                        // and this one must answer the dialogs the steps open.
+                        System.Windows.Forms.Timer stepsTimer = new System.Windows.Forms.Timer { Interval = 1 };
+                        stepsTimer.Tick += (s, a) =>
                         {
-                            steps();
-                        }
-                        catch (Exception ex)
-                        {
-                            failure = ex is TargetInvocationException ? ex.InnerException : ex;
-                        }
-                        window.Close();
+                            stepsTimer.Stop();
+                            try
+                            {
+                                steps();
+                            }
+                            catch (Exception ex)
+                            {
+                                failure = ex is TargetInvocationException ? ex.InnerException : ex;
+                            }
+                            window.Close();
+                        };
+                        stepsTimer.Start();
                     }
                 };
                 timer.Start();
