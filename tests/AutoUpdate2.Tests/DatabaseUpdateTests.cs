@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -17,33 +16,14 @@ namespace AutoUpdate2.Tests
     public class DatabaseUpdateTests
     {
         /// <summary>
-        /// Installs the seeded POS. Mono's SqlClient logs in with a random client process id where .NET Framework sends the
-        /// real one, the id the program leaves out of the connected users; it is set to the real one here, and the pooled
-        /// sessions logged in before are closed.
+        /// A session of a till: another host and another process (Mono's C# shell), open until the process is killed.
         /// </summary>
-        static string Install()
+        static Process TillSession()
         {
-            string pos = Pos.Install();
-            ClientProcessId(Process.GetCurrentProcess().Id);
-            return pos;
-        }
-
-        static void ClientProcessId(int id)
-        {
-            typeof(SqlConnection).Assembly.GetType("System.Data.SqlClient.TdsParserStaticMethods")
-                .GetField("s_currentProcessId", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, id);
-            SqlConnection.ClearAllPools();
-        }
-
-        /// <summary>
-        /// A session of a till: another host and another process.
-        /// </summary>
-        static SqlConnection TillSession()
-        {
-            ClientProcessId(4242);
-            SqlConnection till = new SqlConnection(Pos.ConnectionString("NPOS") + ";Workstation ID=TILL-01");
-            till.Open();
-            ClientProcessId(Process.GetCurrentProcess().Id);
+            string script = "var c = new System.Data.SqlClient.SqlConnection(\\\"" + Pos.ConnectionString("NPOS") + ";Workstation ID=TILL-01\\\"); c.Open(); "
+                + "System.Console.WriteLine(\\\"open\\\"); System.Threading.Thread.Sleep(600000);";
+            Process till = Process.Start(new ProcessStartInfo("csharp", "-r:System.Data -e \"" + script + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            Assert.Equal("open", till.StandardOutput.ReadLine());
             return till;
         }
 
@@ -92,7 +72,7 @@ namespace AutoUpdate2.Tests
         [Fact]
         public void CheckForDBUpdates_ListsWhatTheFiltersAllow()
         {
-            Install();
+            Pos.Install();
             Ui ui = new Ui();
 
             ui.Run(() =>
@@ -114,7 +94,7 @@ namespace AutoUpdate2.Tests
         [Fact]
         public void UpdatesGrid_MarksUpToTheClickedRow_AndShowsItsReleaseNote()
         {
-            Install();
+            Pos.Install();
             Pos.Execute("NPOSWeb", "UPDATE SITE SET EnforcedVersion = NULL");
             Ui ui = new Ui();
 
@@ -141,10 +121,10 @@ namespace AutoUpdate2.Tests
         [Fact]
         public void ApplyDBUpdates_AsksForServicesAndUsers_RunsTheScripts()
         {
-            Install();
+            Pos.Install();
             foreach (string version in new[] { "001110500", "001111000" })
                 DeleteFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "TORDARIX/AutoUpdate2/ScriptOutput", version + "_ScriptOutput.txt"));
-            SqlConnection till = TillSession();
+            Process till = TillSession();
             bool stopServices = false;
             Ui ui = new Ui { Answer = text => text.StartsWith("One or more services is found running.") && !stopServices ? DialogResult.No : DialogResult.None };
             ui.ConnectedUsersAnswers.Enqueue(DialogResult.Retry);
@@ -160,13 +140,14 @@ namespace AutoUpdate2.Tests
 
                 stopServices = true;
                 ui.Click("btnApplyDBUpdates");
-                Assert.Equal("Stop", ui.Text("lblServiceStatus"));
+                Assert.Equal("Stopped", ui.Text("lblServiceStatus"));
                 Assert.Equal("Stopped", ui.Text("lblLICsServiceRunningStatus"));
                 Assert.Equal(2, ui.ConnectedUsers.Count);
                 Assert.Equal(new[] { "TILL-01" }, ui.ConnectedUsers[1].Rows.Cast<DataRow>().Select(r => r["hostname"].ToString().Trim()).Distinct());
                 Assert.Equal("001110000", Pos.Scalar("NPOS", "SELECT Version FROM SysInfo"));
 
-                till.Close();
+                till.Kill();
+                till.WaitForExit();
                 ui.Click("btnApplyDBUpdates");
                 Assert.Empty(Versions(ui));
                 Assert.Equal("2", ui.Text("lblAppliedUpdateCount"));
@@ -183,7 +164,7 @@ namespace AutoUpdate2.Tests
         [Fact]
         public void Migration_UpdatesTo1_52_ThenRunsTheMigrationScript()
         {
-            Install();
+            Pos.Install();
             Pos.Execute("NPOS", "UPDATE SysInfo SET Version = '001050000', CP = '0050'");
             Ui ui = new Ui();
 
@@ -209,7 +190,7 @@ namespace AutoUpdate2.Tests
         [InlineData("001048000", "001050000", "0050", null, "001050000")]
         public void CheckForDBUpdates_FiltersByVersionCPEnforcedVersionAndAutoUpdateVersion(string dataVersion, string parentVersion, string parentCP, string enforcedVersion, string expected)
         {
-            Install();
+            Pos.Install();
             Pos.Execute("NPOS", "UPDATE SysInfo SET Version = @p0", dataVersion);
             Pos.Execute("NPOSWeb", "UPDATE SITE SET Version = @p0, CP = @p1 WHERE IsParent = 1", parentVersion, parentCP);
             Pos.Execute("NPOSWeb", "UPDATE SITE SET EnforcedVersion = @p0 WHERE IsParent = 0", enforcedVersion);
@@ -236,7 +217,7 @@ namespace AutoUpdate2.Tests
         [InlineData("001110500", "SELECT * FROM NoSuchTable\nGO\nUPDATE SysInfo SET Version = '001110500'", false)]
         public void ApplyDBUpdates_ReadsTheScriptsSuccessFromTheDatabase(string version, string script, bool applied)
         {
-            Install();
+            Pos.Install();
             string before = version == "001048000" ? "001047000" : "001110000";
             Pos.Execute("NPOS", "UPDATE SysInfo SET Version = @p0", before);
             if (version == "001048000")
@@ -281,7 +262,7 @@ namespace AutoUpdate2.Tests
         [InlineData("001050000", "001110000", false)]
         public void IsMigrationRequired_ForA1_0xDatabaseUnderA1_100OrLaterParent(string parentVersion, string dataVersion, bool required)
         {
-            Install();
+            Pos.Install();
             Pos.Execute("NPOS", "UPDATE StoreParent SET Version = @p0", parentVersion);
             Pos.Execute("NPOS", "UPDATE SysInfo SET Version = @p0", dataVersion);
             Ui ui = new Ui();
