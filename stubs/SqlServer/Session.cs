@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 using SQLitePCL;
 
@@ -458,7 +459,7 @@ internal sealed class Session
                 if (columns > 0)
                 {
                     var names = Enumerable.Range(0, columns).Select(i => raw.sqlite3_column_name(stmt, i).utf8_to_string()).ToArray();
-                    var declTypes = Enumerable.Range(0, columns).Select(i => raw.sqlite3_column_decltype(stmt, i).utf8_to_string()).ToArray();
+                    var declTypes = Enumerable.Range(0, columns).Select(i => raw.sqlite3_column_decltype(stmt, i).utf8_to_string() ?? ConstantType(raw.sqlite3_sql(stmt).utf8_to_string(), names[i])).ToArray();
                     Results.WriteResultSet(w, names, declTypes, rows);
                     w.Done(doneToken, TdsWriter.DoneMore | TdsWriter.DoneCount, 0xC1, rows.Count);
                     continue;
@@ -513,6 +514,12 @@ internal sealed class Session
                 d.Name, d.Id, d.SnapshotIsolation ? "ON" : "OFF", d.ReadCommittedSnapshot ? 1 : 0, d.UserAccess);
         }
     }
+
+    // An expression column has no declared type, and a result without rows has no value to type it by: an integer
+    // constant ("0 as Selected") is int, as SQL Server types it.
+    private static string ConstantType(string sql, string name) =>
+        Regex.IsMatch(sql, @"(?<![\w.'])-?\d+\s+as\s+\[?" + Regex.Escape(name) + @"\]?(?!\w)",
+            RegexOptions.IgnoreCase) ? "int" : null;
 
     private static void Exec(sqlite3 db, string sql, params object[] args)
     {
