@@ -105,7 +105,7 @@ namespace AutoUpdate2.Tests
             foreach (Match match in Regex.Matches(schema, @"CREATE (TABLE|VIEW) (\w+)").Cast<Match>().Reverse())
                 Execute(catalog, "DROP " + match.Groups[1].Value + " IF EXISTS " + match.Groups[2].Value);
             Execute(catalog, "DROP TABLE IF EXISTS StockTransfer");
-            foreach (string script in new[] { schema, File.ReadAllText(Repo("stubs/pos/seed-" + catalog + ".sql")) })
+            foreach (string script in new[] { schema, File.ReadAllText(Repo("stubs/pos/seed-" + catalog + ".sql")).Replace("14333", SqlPort) })
                 foreach (string batch in Regex.Split(script, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase).Where(b => b.Trim().Length > 0))
                     Execute(catalog, batch);
             Execute(catalog, "ALTER DATABASE [" + catalog + "] SET ALLOW_SNAPSHOT_ISOLATION OFF");

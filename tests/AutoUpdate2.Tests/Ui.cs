@@ -98,15 +98,19 @@ namespace AutoUpdate2.Tests
                     {
                         started = true;
                         Window = window;
-                        try
+                        // Mono fires no timer while its own Tick runs: the steps run outside it, so their message boxes are answered.
+                        window.BeginInvoke(new Action(() =>
                         {
-                            steps();
-                        }
-                        catch (Exception ex)
-                        {
-                            failure = ex is TargetInvocationException ? ex.InnerException : ex;
-                        }
-                        window.Close();
+                            try
+                            {
+                                steps();
+                            }
+                            catch (Exception ex)
+                            {
+                                failure = ex is TargetInvocationException ? ex.InnerException : ex;
+                            }
+                            window.Close();
+                        }));
                     }
                 };
                 timer.Start();
