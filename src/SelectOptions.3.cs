@@ -395,7 +395,11 @@ namespace AutoUpdate2
                 Logger.LogToFile(string.Format("Downloading AutoUpdate file..."));
 
                 ShowStatus(string.Format("Downloading new Auto Update utility..."));
-                _downloader.Download(fileToDownload, hqFilePath, false);
+                // The running program is mapped from hqFilePath: the new file takes its name instead of being written into it.
+                string downloadedFilePath = Path.Combine(AppContext.ApplicationTempPath, "AutoUpdate2.exe");
+                _downloader.Download(fileToDownload, downloadedFilePath, false);
+                File.Delete(hqFilePath);
+                File.Move(downloadedFilePath, hqFilePath);
                 Logger.LogToFile(string.Format("AutoUpdate2.exe downloaded successfully."));
                 ShowStatus(string.Format("Auto Update utility downloaded successfully."));
 
