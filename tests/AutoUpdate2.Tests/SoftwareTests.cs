@@ -126,8 +126,7 @@ namespace AutoUpdate2.Tests
         public void CheckNewAutoUpdate_AboveVersion8_DownloadsItAndRestarts()
         {
             string pos = Pos.Install();
-            foreach (string dll in new[] { "DotNetZip.dll" })
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(pos, dll));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DotNetZip.dll"), Path.Combine(pos, "DotNetZip.dll"));
             string versionFile = Path.Combine(Pos.FtpRoot, "Updates", "AutoUpdate", "AutoUpdate.version");
             string served = Path.Combine(Pos.FtpRoot, "Updates", "AutoUpdate", "AutoUpdate2.exe");
             string program = Path.Combine(pos, "AutoUpdate2.exe");
@@ -135,15 +134,21 @@ namespace AutoUpdate2.Tests
             ui.Run(() => ui.ClickLink("lnkCheckNewAutoUpdate"));
             Assert.Equal(new[] { "No new update found." }, ui.Messages);
 
+            // The old program stays readable through a handle opened before, as the running program's mapped image must.
+            File.WriteAllText(program, "old program");
+            FileStream running = new FileStream(program, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
+            string oldProgram;
             try
             {
                 File.WriteAllText(versionFile, "8.1\n");
                 File.Copy(typeof(SelectOptions).Assembly.Location, served);
                 ui = new Ui();
                 ui.Run(() => ui.ClickLink("lnkCheckNewAutoUpdate"));
+                oldProgram = new StreamReader(running).ReadToEnd();
             }
             finally
             {
+                running.Dispose();
                 File.WriteAllText(versionFile, "8.0\n");
                 File.Delete(served);
                 System.AppDomain.CurrentDomain.SetData("RESTART", null);
@@ -156,6 +161,7 @@ namespace AutoUpdate2.Tests
                 restarted = System.Diagnostics.Process.GetProcesses().FirstOrDefault(p => CommandLine(p.Id).Contains(program));
             Assert.NotNull(restarted);
             restarted.Kill();
+            Assert.Equal("old program", oldProgram);
         }
 
         static string CommandLine(int pid)
