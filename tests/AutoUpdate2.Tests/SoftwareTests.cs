@@ -48,7 +48,7 @@ namespace AutoUpdate2.Tests
             Assert.Equal("One or more services is found running.\n\nDo you want to stop it now?", ui.Messages[0]);
             Assert.Contains(ui.Messages, m => m.StartsWith("Dependency file copying is about to start."));
         }
-    
+
         static string[] Listed(Ui ui)
         {
             return ui.Get<DataGridView>("dgvTP").Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[0].Value)).ToArray();
