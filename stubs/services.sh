@@ -1,7 +1,8 @@
 #!/usr/bin/env bash
 # Starts what AutoUpdate2 needs around it on this machine, each on 127.0.0.1 and only when its port is free:
 # the SQL Server stand-in (databases created and seeded when new), the FTP update mirror (vsftpd) and
-# mirror 3 (s3rver), both holding the update files of tests/mirror. Source it after building; it exports
+# mirror 3 (s3rver), both holding the update files of tests/mirror, and the mail server on port 587
+# (stubs/mail), which keeps the messages it receives in $AU2_STATE/mail. Source it after building; it exports
 # PATH (sqlcmd, powershell) and the AWS settings the S3 downloader reads.
 # Settings: AU2_STATE (folder for data, logs and Mono's registry), AU2_SQL_PORT, AU2_FTP_PORT, AU2_S3_PORT.
 root=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
@@ -50,4 +51,10 @@ if ! port_open "$AU2_S3_PORT"; then
         var s3 = AutoUpdate2.DownloadFactory.GetDownloader(AutoUpdate2.DownloaderBase.DownloadSource.Mirror3);
         foreach (var key in System.IO.File.ReadAllLines("'"$AU2_STATE"'/s3-keys.txt"))
             s3.Upload(key, System.IO.Path.Combine("'"$AU2_STATE"'/ftproot", key));' >&2
+fi
+
+if ! port_open 587; then
+    nohup /usr/bin/python3 "$root/stubs/mail/smtp.py" 587 "$HOME/.cache/autoupdate2/smtp/cert.pem" \
+        "$HOME/.cache/autoupdate2/smtp/key.pem" "$AU2_STATE/mail" >"$AU2_STATE/mail.log" 2>&1 &
+    for i in $(seq 100); do port_open 587 && break; sleep 0.1; done
 fi

@@ -5,9 +5,11 @@
 #   - Mono's registry (HKLM = /etc/mono/registry): HKLM\SOFTWARE\Microsoft\PowerShell\1 Install=1,
 #     ...\1\PowerShellEngine PowerShellVersion=<pwsh version>, and the services TORDARIXPOSScheduler and
 #     TordarixPOSLicensingService under HKLM\SYSTEM\CurrentControlSet\Services (Status=4 Running and DisplayName=<name>
-#     when first created; Mono stores key names in lower case, so DisplayName keeps the spelling).
+#     when first created; Mono stores key names in lower case, so DisplayName keeps the spelling);
+#   - the mail stand-in's certificate for smtp.gmail.com, trusted by Mono, and that name pointed at 127.0.0.1 in /etc/hosts.
 # Idempotent. Usage: stubs/setup-host.sh <bindir>
-# PowerShell goes to $AUTOUPDATE2_PWSH_DIR (default $HOME/.cache/autoupdate2/pwsh-7.6.10), outside the repository.
+# PowerShell goes to $AUTOUPDATE2_PWSH_DIR (default $HOME/.cache/autoupdate2/pwsh-7.6.10) and the certificate to
+# $HOME/.cache/autoupdate2/smtp, outside the repository.
 set -euo pipefail
 
 if [ $# -ne 1 ]; then
@@ -91,5 +93,15 @@ static class SetupRegistry
 CS
 mcs -nologo -out:"$WORK/reg.exe" "$WORK/reg.cs"
 mono "$WORK/reg.exe" "$PS_REPORTED"
+
+# 5. Mail: a self-signed certificate for smtp.gmail.com, made once and trusted by Mono, and the name on this machine
+CERT_DIR="$HOME/.cache/autoupdate2/smtp"
+if [ ! -f "$CERT_DIR/cert.pem" ]; then
+    mkdir -p "$CERT_DIR"
+    openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj "/CN=smtp.gmail.com" -addext "subjectAltName=DNS:smtp.gmail.com" \
+        -keyout "$CERT_DIR/key.pem" -out "$CERT_DIR/cert.pem" 2>/dev/null
+fi
+cert-sync --quiet --user "$CERT_DIR/cert.pem"
+grep -q "[[:space:]]smtp\.gmail\.com\b" /etc/hosts || echo "127.0.0.1 smtp.gmail.com" >> /etc/hosts
 
 echo "setup-host: sqlcmd, SQLCMD, powershell, POWERSHELL in $BINDIR (PowerShell $PS_REPORTED in $PWSH_DIR)"

@@ -1,36 +1,61 @@
 using System;
 using System.Data;
-using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
 namespace AutoUpdate2.Tests
 {
     /// <summary>
-    /// Job 20: the error mail sent after database updates. smtp.gmail.com cannot be reached from here, so a send fails.
+    /// Job 20: the error mail sent after database updates, received by the mail stand-in (stubs/mail) in $AU2_STATE/mail.
     /// </summary>
     [Collection(ScratchPos.Collection)]
     public class MailTests
     {
         const string Warning = "AutoUpdateError mail cannot be sent successfully to TORDARIX. Kindly contact TORDARIX support.";
 
+        static readonly string MailFolder = Path.Combine(Environment.GetEnvironmentVariable("AU2_STATE") ?? "/tmp/autoupdate2", "mail");
+
+        static string[] Send(Ui ui)
+        {
+            string[] before = Directory.Exists(MailFolder) ? Directory.GetFiles(MailFolder) : new string[0];
+            ui.Run(() => new AutoUpdateErrorMailSender().Send());
+            return Directory.GetFiles(MailFolder).Except(before).ToArray();
+        }
+
+        [Fact]
+        public void Send_MailsTheUnmailedErrorsToTheReceiver_ThenMarksThemMailed()
+        {
+            Pos.Install();
+            Ui ui = new Ui();
+
+            string mail = File.ReadAllText(Assert.Single(Send(ui)));
+
+            Assert.Empty(ui.Messages);
+            Assert.Contains("To: helpdesk@vendor.example", mail);
+            Assert.Contains("Site Name: Main Street", mail);
+            Assert.Contains("Version: 001110000", mail);
+            Assert.Contains("547,Receipt 1042 could not be posted,", mail);
+            Assert.Equal(0, Pos.Query("NPOS", "SELECT * FROM ErrorTracer WHERE IsMailed = 0").Rows.Count);
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void Send_WarnsOnlyWhenThereAreErrorsToMail_AndLeavesThemUnmarked(bool errorsToMail)
+        public void Send_MailsNothing_WithoutErrors_OrWithoutAReceiver(bool emptyMailsendIni)
         {
-            Pos.Install();
-            if (!errorsToMail)
+            string pos = Pos.Install();
+            if (emptyMailsendIni)
+                File.WriteAllText(Path.Combine(pos, "Mailsend.ini"), "");
+            else
                 Pos.Execute("NPOS", "UPDATE ErrorTracer SET IsMailed = 1");
             Ui ui = new Ui();
-            Stopwatch watch = Stopwatch.StartNew();
 
-            ui.Run(() => new AutoUpdateErrorMailSender().Send());
+            Assert.Empty(Send(ui));
 
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30));
-            Assert.Equal(errorsToMail, ui.Messages.Contains(Warning));
-            Assert.Equal(errorsToMail ? 1 : 0, Pos.Query("NPOS", "SELECT * FROM ErrorTracer WHERE IsMailed = 0").Rows.Count);
+            Assert.Equal(emptyMailsendIni, ui.Messages.Contains(Warning));
+            Assert.Equal(emptyMailsendIni ? 1 : 0, Pos.Query("NPOS", "SELECT * FROM ErrorTracer WHERE IsMailed = 0").Rows.Count);
         }
 
         [Fact]
