@@ -1509,7 +1509,7 @@ namespace AutoUpdate2
             // lnkChangeUserMode
             // 
             this.lnkChangeUserMode.AutoSize = true;
-            this.lnkChangeUserMode.Location = new System.Drawing.Point(230, 3);
+            this.lnkChangeUserMode.Location = new System.Drawing.Point(242, 3);
             this.lnkChangeUserMode.Name = "lnkChangeUserMode";
             this.lnkChangeUserMode.Size = new System.Drawing.Size(83, 13);
             this.lnkChangeUserMode.TabIndex = 2;
