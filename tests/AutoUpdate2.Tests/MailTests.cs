@@ -19,7 +19,7 @@ namespace AutoUpdate2.Tests
 
         static string[] Send(Ui ui)
         {
-            string[] before = Directory.Exists(MailFolder) ? Directory.GetFiles(MailFolder) : new string[0];
+            string[] before = Directory.GetFiles(MailFolder);
             ui.Run(() => new AutoUpdateErrorMailSender().Send());
             return Directory.GetFiles(MailFolder).Except(before).ToArray();
         }
