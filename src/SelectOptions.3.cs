@@ -890,6 +890,9 @@ namespace AutoUpdate2
 
         private void dgvUpdates_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
+            dgvUpdates.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            bsUpdates.EndEdit();
+
             if (dgvUpdates.IsCurrentRowDirty)
             {
                 this.Validate();

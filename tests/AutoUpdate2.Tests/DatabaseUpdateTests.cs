@@ -48,16 +48,21 @@ namespace AutoUpdate2.Tests
         }
 
         /// <summary>
-        /// A click on a cell of the updates grid as the program sees it on Windows: for the check box the value the click
-        /// commits, then CellContentClick. Mono's check box cell reads only bool values (Selected is int 1/0; TrueValue and
-        /// FalseValue are ignored) and does not commit its toggle before the event, so its own toggle is cancelled.
+        /// A click on a cell of the updates grid, then CellContentClick. Mono's check box cell reads only bool values (Selected
+        /// is int 1/0; TrueValue and FalseValue are ignored), so its click always ticks; with a value, the box first shows
+        /// the opposite tick, as on Windows, and the click toggles it to that value.
         /// </summary>
         static void ClickCell(Ui ui, int row, int column, int? value = null)
         {
             DataGridView grid = Grid(ui);
-            if (value.HasValue)
-                Row(ui, row).Selected = value.Value;
             grid.CurrentCell = grid.Rows[row].Cells[column];
+            if (value.HasValue)
+            {
+                IDataGridViewEditingCell cell = (IDataGridViewEditingCell)grid.CurrentCell;
+                grid.BeginEdit(false);
+                cell.EditingCellFormattedValue = value == 0;
+                cell.EditingCellValueChanged = true;
+            }
             typeof(DataGridView).GetMethod("OnCellContentClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(grid, new object[] { new DataGridViewCellEventArgs(column, row) });
             grid.CancelEdit();
@@ -132,7 +137,8 @@ namespace AutoUpdate2.Tests
             ui.Run(() =>
             {
                 ui.Click("btnShowAvailableUpdates");
-                ClickCell(ui, 1, 0, 1);
+                ClickCell(ui, 1, 0);
+                Assert.Equal(new[] { 1, 1 }, Selected(ui));
 
                 ui.Click("btnApplyDBUpdates");
                 Assert.Equal("Running", ui.Text("lblServiceStatus"));
