@@ -65,7 +65,6 @@ namespace AutoUpdate2.Tests
             }
             typeof(DataGridView).GetMethod("OnCellContentClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(grid, new object[] { new DataGridViewCellEventArgs(column, row) });
-            grid.CancelEdit();
         }
 
         static void DeleteFile(string path)
