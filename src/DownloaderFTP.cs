@@ -46,7 +46,9 @@ namespace AutoUpdate2
         /// <param name="source">Mirror1 or Mirror2 or Mirror3 or IniFile </param>
         public override void LoadDownloaderSource(DownloadSource source)
         {
-            // Mirror3 is served by DownloaderS3; choosing it here leaves the earlier values.
+            // Mirror3 is an S3 bucket, served by DownloaderS3 only.
+            if (source == DownloadSource.Mirror3)
+                throw new NotSupportedException("Mirror 3 is served by the S3 downloader.");
             if (source == DownloadSource.Mirror1)
             {
                 host = "ftp://mirror1.vendor.example";
@@ -74,7 +76,7 @@ namespace AutoUpdate2
                         while ((s = sr.ReadLine()) != null)
                             sList.Add(s.Trim());
                     }
-                    // Host, user and password lines; a fourth line, when it is the last, is the root directory.
+                    // Host, user and password lines; a fourth line is the root directory.
                     if (sList.Count >= 3)
                     {
                         host = Convert.ToString(sList[0]);
@@ -82,7 +84,7 @@ namespace AutoUpdate2
                         user = Convert.ToString(sList[1]);
                         pass = Convert.ToString(sList[2]);
 
-                        if (sList.Count == 4)
+                        if (sList.Count >= 4)
                         {
                             rootDirectory = Convert.ToString(sList[3]);
                         }

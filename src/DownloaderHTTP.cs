@@ -57,18 +57,19 @@ namespace AutoUpdate2
         /// <param name="source">Mirror1 or Mirror2 or Mirror3 or IniFile </param>
         public override void LoadDownloaderSource(DownloadSource source)
         {
-            // Mirror3 has no branch, so choosing it leaves the earlier host, user and pass
-            // unchanged.
+            // Mirror3 is an S3 bucket, served by DownloaderS3 only.
+            if (source == DownloadSource.Mirror3)
+                throw new NotSupportedException("Mirror 3 is served by the S3 downloader.");
             if (source == DownloadSource.Mirror1)
             {
-                host = "ftp://mirror1.vendor.example";
+                host = "http://mirror1.vendor.example";
                 HostInUse = host;
                 user = "<MIRROR1_USER>";
                 pass = "<MIRROR1_PASSWORD>";
             }
             if (source == DownloadSource.Mirror2)
             {
-                host = "ftp://mirror2.vendor.example";
+                host = "http://mirror2.vendor.example";
                 HostInUse = host;
                 user = "<MIRROR2_USER>";
                 pass = "<MIRROR2_PASSWORD>";
@@ -96,9 +97,8 @@ namespace AutoUpdate2
                         user = Convert.ToString(sList[1]);
                         pass = Convert.ToString(sList[2]);
 
-                        // A root directory is taken only when there are exactly four lines; with
-                        // five or more the fourth line is ignored.
-                        if (sList.Count == 4)
+                        // A fourth line is the root directory.
+                        if (sList.Count >= 4)
                         {
                             rootDirectory = Convert.ToString(sList[3]);
                         }
@@ -178,14 +178,14 @@ namespace AutoUpdate2
                 // partial file in its place.
                 FileStream saveStream = new FileStream(localFile, FileMode.Create);
                 byte[] buffer = new byte[bufferSize];
-                // The first chunk is read before the loop, so the loop writes the current chunk
-                // and then reads the next; a read of 0 ends it.
-                int size = _HttpStream.Read(buffer, 0, bufferSize);
                
                 long bytesToDownload = maxVal;
                 long bytesDownloaded = 0;
                 try
                 {
+                    // The first chunk is read before the loop, so the loop writes the current chunk
+                    // and then reads the next; a read of 0 ends it.
+                    int size = _HttpStream.Read(buffer, 0, bufferSize);
                     while (size > 0)
                     {
                         saveStream.Write(buffer, 0, size);
@@ -205,11 +205,12 @@ namespace AutoUpdate2
                     
                     throw;
                 }
-                // These closes run only on success; when a read or write throws, the file and
-                // network streams are left open.
-                saveStream.Close();
-                this._HttpStream.Close();
-                this._HttpResponse.Close();
+                finally
+                {
+                    saveStream.Close();
+                    this._HttpStream.Close();
+                    this._HttpResponse.Close();
+                }
                 this._HttpRequest = null;
             }
             catch (Exception ex)
@@ -265,8 +266,13 @@ namespace AutoUpdate2
                 {
                     throw;
                 }
-                loadStream.Close();
-                _HttpStream.Close();
+                finally
+                {
+                    loadStream.Close();
+                    _HttpStream.Close();
+                }
+                // The response shows whether the server took the file.
+                _HttpRequest.GetResponse().Close();
                 _HttpRequest = null;
             }
             catch (Exception)
@@ -381,9 +387,10 @@ namespace AutoUpdate2
                 this._HttpRequest.KeepAlive = true;
                 this._HttpRequest.Method = "MDTM";
                 this._HttpResponse = (HttpWebResponse)_HttpRequest.GetResponse();
-                // The response is returned without being closed, and the request field is not
-                // cleared, unlike the other methods.
-                return _HttpResponse.LastModified ;
+                DateTime lastModified = _HttpResponse.LastModified;
+                this._HttpResponse.Close();
+                this._HttpRequest = null;
+                return lastModified;
             }
             catch (Exception)
             {
@@ -513,8 +520,9 @@ namespace AutoUpdate2
                 _HttpRequest = null;
                 try
                 {
-                    // With an empty listing s is still null, and Split throws a
-                    // NullReferenceException that is rethrown.
+                    // An empty listing gives no entries.
+                    if (s == null)
+                        return new string[0];
                     String[] sa = s.Split("|".ToCharArray());
                     return sa;
                 }
@@ -570,6 +578,8 @@ namespace AutoUpdate2
                 try
                 {
                     // Split on "|" also breaks any entry whose own text contains "|".
+                    if (s == null)
+                        return new string[0];
                     String[] sa = s.Split("|".ToCharArray());
                     return sa;
                 }
@@ -602,20 +612,18 @@ namespace AutoUpdate2
                 // response field; it uses a local response instead.
                 this._HttpRequest.Method = "NLST";
                 this._HttpRequest.Credentials = new NetworkCredential(this.user, this.pass);
-                HttpWebResponse responseCheck = (HttpWebResponse)_HttpRequest.GetResponse();
-                Stream dataStreamCheck = responseCheck.GetResponseStream();
-                StreamReader readerCheck = new StreamReader(dataStreamCheck);
-                string temp=readerCheck.ReadToEnd();
-                // Only CRLF separates entries and empty ones are dropped, so an empty directory
-                // gives an empty array; "a\r\nb\r\n" gives two names.
-                downloadFiles = temp.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-                readerCheck.Close();
-                responseCheck.Close();
+                using (HttpWebResponse responseCheck = (HttpWebResponse)_HttpRequest.GetResponse())
+                using (StreamReader readerCheck = new StreamReader(responseCheck.GetResponseStream()))
+                {
+                    string temp=readerCheck.ReadToEnd();
+                    // Only CRLF separates entries and empty ones are dropped, so an empty directory
+                    // gives an empty array; "a\r\nb\r\n" gives two names.
+                    downloadFiles = temp.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                }
             }
             catch (Exception ex)
             {
-                // The stack trace is reset here as in Download, and the reader and response stay
-                // open on failure.
+                // The stack trace is reset here as in Download.
                 throw ex;
             }
             return downloadFiles;

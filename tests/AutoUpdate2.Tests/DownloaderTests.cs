@@ -62,49 +62,148 @@ namespace AutoUpdate2.Tests
             return progress;
         }
 
+        /// <summary>
+        /// An HttpListener on a free loopback port that answers each request on a thread of its own; host is its address.
+        /// </summary>
+        static HttpListener Serve(Action<HttpListenerContext> answer, out string host)
+        {
+            TcpListener portFinder = new TcpListener(IPAddress.Loopback, 0);
+            portFinder.Start();
+            host = string.Format("http://127.0.0.1:{0}", ((IPEndPoint)portFinder.LocalEndpoint).Port);
+            portFinder.Stop();
+
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add(host + "/");
+            listener.Start();
+            Thread server = new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        new Thread(() =>
+                        {
+                            try
+                            {
+                                answer(context);
+                                context.Response.Close();
+                            }
+                            catch (Exception)
+                            {
+                                // The client has gone.
+                            }
+                        }) { IsBackground = true }.Start();
+                    }
+                }
+                catch (Exception)
+                {
+                    // Listener stopped.
+                }
+            });
+            server.IsBackground = true;
+            server.Start();
+            return listener;
+        }
+
         [Fact]
         public void Http_Download_RaisesProgressUpToAllBytes()
         {
             byte[] data = TestBytes(10000);
-            TcpListener portFinder = new TcpListener(IPAddress.Loopback, 0);
-            portFinder.Start();
-            int port = ((IPEndPoint)portFinder.LocalEndpoint).Port;
-            portFinder.Stop();
+            string host;
 
-            using (HttpListener listener = new HttpListener())
+            // Every request, the GET and DownloaderHTTP's "SIZE", gets the file with its Content-Length.
+            using (Serve(context =>
             {
-                listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
-                listener.Start();
-                // Every request, the GET and DownloaderHTTP's "SIZE", gets the file with its Content-Length.
-                Thread server = new Thread(() =>
-                {
-                    try
-                    {
-                        while (true)
-                        {
-                            HttpListenerContext context = listener.GetContext();
-                            context.Response.ContentLength64 = data.Length;
-                            context.Response.OutputStream.Write(data, 0, data.Length);
-                            context.Response.Close();
-                        }
-                    }
-                    catch (Exception)
-                    {
-                        // Listener stopped.
-                    }
-                });
-                server.IsBackground = true;
-                server.Start();
-
+                context.Response.ContentLength64 = data.Length;
+                context.Response.OutputStream.Write(data, 0, data.Length);
+            }, out host))
+            {
                 string localFile = Path.Combine(_pos, "Updates.lst");
-                List<ProgressEventArgs> progress = DownloadWithProgress(
-                    new DownloaderHTTP(string.Format("http://127.0.0.1:{0}", port), "user", "pass"), "Updates/Updates.lst", localFile);
+                List<ProgressEventArgs> progress = DownloadWithProgress(new DownloaderHTTP(host, "user", "pass"), "Updates/Updates.lst", localFile);
 
                 Assert.True(progress.Count > 1);
                 Assert.Equal(data.Length, progress.Last().BytesToDownload);
                 Assert.Equal(data.Length, progress.Last().BytesDownloaded);
                 Assert.Equal(data, File.ReadAllBytes(localFile));
             }
+        }
+
+        [Fact]
+        public void Http_Download_ReadTimeout_ReleasesTheLocalFile()
+        {
+            string host;
+            using (Serve(context =>
+            {
+                context.Response.ContentLength64 = 10000;
+                context.Response.OutputStream.Write(TestBytes(100), 0, 100);
+                context.Response.OutputStream.Flush();
+                Thread.Sleep(5000);
+            }, out host))
+            {
+                string localFile = Path.Combine(_pos, "Updates.lst");
+                DownloaderHTTP downloader = new DownloaderHTTP(host, "user", "pass") { ActionTimeout = 1 };
+
+                Assert.ThrowsAny<Exception>(() => downloader.Download("Updates/Updates.lst", localFile, false));
+                new FileStream(localFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            }
+        }
+
+        [Fact]
+        public void Http_Upload_SendsTheFileAndReportsTheServersError()
+        {
+            byte[] data = TestBytes(5000);
+            MemoryStream received = new MemoryStream();
+            string host, localFile = Path.Combine(_pos, "upload.bin");
+            File.WriteAllBytes(localFile, data);
+            using (Serve(context =>
+            {
+                context.Request.InputStream.CopyTo(received);
+                context.Response.StatusCode = 507;
+            }, out host))
+            {
+                WebException error = Assert.Throws<WebException>(() => new DownloaderHTTP(host, "user", "pass").Upload("Updates/upload.bin", localFile));
+
+                Assert.Equal((HttpStatusCode)507, ((HttpWebResponse)error.Response).StatusCode);
+                Assert.Equal(data, received.ToArray());
+            }
+        }
+
+        [Fact]
+        public void Http_GetFileCreatedDateTime_RepeatedCallsEachGetTheDate()
+        {
+            string host;
+            using (Serve(context =>
+            {
+                context.Response.Headers.Add("Last-Modified", "Fri, 02 Oct 2026 14:30:00 GMT");
+                context.Response.OutputStream.Write(TestBytes(100), 0, 100);
+            }, out host))
+            {
+                DownloaderHTTP downloader = new DownloaderHTTP(host, "user", "pass");
+
+                for (int i = 0; i < 3; i++)
+                    Assert.Equal(new DateTime(2026, 10, 2, 14, 30, 0, DateTimeKind.Utc), downloader.GetFileCreatedDateTime("Updates/Updates.lst").Value.ToUniversalTime());
+            }
+        }
+
+        [Fact]
+        public void Http_ListingsOfAnEmptyFolder_AreEmpty()
+        {
+            string host;
+            using (Serve(context => { }, out host))
+            {
+                DownloaderHTTP downloader = new DownloaderHTTP(host, "user", "pass");
+
+                Assert.Empty(downloader.DirectoryListSimple("Updates/Empty"));
+                Assert.Empty(downloader.DirectoryListDetailed("Updates/Empty"));
+            }
+        }
+
+        [Fact]
+        public void HttpAndFtp_Mirror3_IsRefused()
+        {
+            Assert.Throws<NotSupportedException>(() => new DownloaderHTTP("http://127.0.0.1", "user", "pass").LoadDownloaderSource(DownloaderBase.DownloadSource.Mirror3));
+            Assert.Throws<NotSupportedException>(() => new DownloaderFTP(FtpHost, "anonymous", "au2@tests").LoadDownloaderSource(DownloaderBase.DownloadSource.Mirror3));
         }
 
         [Fact]
