@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -49,8 +50,10 @@ namespace AutoUpdate2.Tests
             });
         }
 
-        [Fact]
-        public void ApplyPatches_RunsDBPatchAndWritesStatus()
+        [Theory]
+        [InlineData("")]
+        [InlineData("th-TH")]
+        public void ApplyPatches_RunsDBPatchAndWritesStatus(string culture)
         {
             string pos = Pos.Install();
             AddPatch(1, "TillRename", 20, 0, "DBPatch.sql", "UPDATE Terminal SET Name = 'TILL-A'\nGO\nUPDATE DBUpdateStatus SET UpdStatus = 1\nGO\n");
@@ -58,17 +61,25 @@ namespace AutoUpdate2.Tests
             AddPatch(3, "Broken", 20, 0, "DBPatch.sql", "UPDATE Terminal SET Name = 'TILL-B'\nGO\n");
             DateTime before = DateTime.Now.AddSeconds(-1);
             Ui ui = new Ui();
-
-            ui.Run(() =>
+            // The program's thread takes this culture: a Buddhist-era year must not reach the executedOn literal.
+            CultureInfo.DefaultThreadCurrentCulture = culture == "" ? null : new CultureInfo(culture);
+            try
             {
-                ui.Click("btnCheckForPatches");
-                foreach (AutoUpdateCollection.CustomPatchRow row in ui.Get<AutoUpdateCollection.CustomPatchDataTable>("_availableCustomPatches"))
-                    row["Selected"] = 1;
-                ui.Click("btnApplyPatches");
+                ui.Run(() =>
+                {
+                    ui.Click("btnCheckForPatches");
+                    foreach (AutoUpdateCollection.CustomPatchRow row in ui.Get<AutoUpdateCollection.CustomPatchDataTable>("_availableCustomPatches"))
+                        row["Selected"] = 1;
+                    ui.Click("btnApplyPatches");
 
-                Assert.Equal(new[] { "NoScript:", "Broken:Failed" }, ui.Get<AutoUpdateCollection.CustomPatchDataTable>("_availableCustomPatches")
-                    .Cast<AutoUpdateCollection.CustomPatchRow>().Where(r => r.RowState != DataRowState.Deleted).Select(r => r.PatchName + ":" + r.UpdateStatus));
-            });
+                    Assert.Equal(new[] { "NoScript:", "Broken:Failed" }, ui.Get<AutoUpdateCollection.CustomPatchDataTable>("_availableCustomPatches")
+                        .Cast<AutoUpdateCollection.CustomPatchRow>().Where(r => r.RowState != DataRowState.Deleted).Select(r => r.PatchName + ":" + r.UpdateStatus));
+                });
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
+            }
 
             DataTable patches = Pos.Query("NPOS", "SELECT PatchId, Status, ExecutedOn FROM CustomPatchCirculation ORDER BY PatchId");
             Assert.Equal(new[] { 30, -10, -10 }, patches.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["Status"])));
