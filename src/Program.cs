@@ -73,7 +73,7 @@ namespace AutoUpdate2
 
             // Only an empty or null string is rejected. Whether the connection actually works is
             // not tested here.
-            if (string.IsNullOrEmpty(AppContext.CurrentConfiguration.ConnectionStrings.ConnectionStrings["POSLiteSQL"].ConnectionString))
+            if (string.IsNullOrEmpty(AppContext.CurrentConfiguration.ConnectionStrings.ConnectionStrings["POSLiteSQL"]?.ConnectionString))
             {
                 MessageBox.Show("Local database connection configuration is not found. Cannot proceed.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
@@ -188,6 +188,8 @@ namespace AutoUpdate2
                 mutex.ReleaseMutex();
                 System.Diagnostics.Process.Start(Path.Combine(AppContext.ApplicationPath, "AutoUpdate2.exe"));
             }
+
+            GC.KeepAlive(mutex);
         }
 
         static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)

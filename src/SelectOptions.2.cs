@@ -91,7 +91,7 @@ namespace AutoUpdate2
                             Logger.LogToFile(string.Format("COULD NOT COPY FILE {0}. PLEASE CONTACT SUPPORT.", sourcePath));
                             Logger.LogError(ex);
 
-                            DialogResult errorResult = Program.ShowMessage(string.Format("An error occured while copying file.\n\n.Source: {0}\nTarget: {1}\n\nError:\n" + ex.Message, sourcePath, destinationPath), MessageBoxIcon.Question, MessageBoxButtons.RetryCancel);
+                            DialogResult errorResult = Program.ShowMessage(string.Format("An error occured while copying file.\n\n.Source: {0}\nTarget: {1}\n\nError:\n{2}", sourcePath, destinationPath, ex.Message), MessageBoxIcon.Question, MessageBoxButtons.RetryCancel);
                             if (errorResult == DialogResult.Cancel)
                             {
                                 abortFileCopy = true;
@@ -468,9 +468,9 @@ namespace AutoUpdate2
                             fileDetails = line.Split(',');
                             fileName = fileDetails[0];
 
-                            // convert string to date format (yyyyMMddhhmmss --> DateTime
-                            localFileLastWriteTime = DateTime.ParseExact(fileDetails[1], "yyyyMMddhhmmss", CultureInfo.InvariantCulture);
-                            remoteFileLastWriteTime = DateTime.ParseExact(fileDetails[2], "yyyyMMddhhmmss", CultureInfo.InvariantCulture);
+                            // convert string to date format (yyyyMMddHHmmss --> DateTime
+                            localFileLastWriteTime = DateTime.ParseExact(fileDetails[1], "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
+                            remoteFileLastWriteTime = DateTime.ParseExact(fileDetails[2], "yyyyMMddHHmmss", CultureInfo.InvariantCulture);
 
                             localFile = Path.Combine(AppContext.ApplicationPath, fileName);
                             long fileLen = long.Parse(fileDetails[3]) / 1024;
@@ -530,8 +530,10 @@ namespace AutoUpdate2
                 Logger.LogToFile(string.Format("{0} patches found that are not yet executed.", ds.Tables[0].Rows.Count));
                 this.bsCustomPatch.DataSource = this._availableCustomPatches;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.LogError(ex);
+                Program.ShowException("Error occured while reading available patches.", ex);
             }
             finally
             {
@@ -705,6 +707,7 @@ namespace AutoUpdate2
                     Logger.LogToFile(string.Format("Users and applications are found connected. Cannot proceed."));
                     DisplayConnectedUser dcu = new DisplayConnectedUser(dt);
                     DialogResult dr = dcu.ShowDialog();
+                    dcu.Dispose();
                     if (dr == System.Windows.Forms.DialogResult.Abort || dr == System.Windows.Forms.DialogResult.Cancel)
                     {
                         updateWasStarted = false;
@@ -770,7 +773,8 @@ namespace AutoUpdate2
 
                     Logger.LogToFile(string.Format("Applying database update for version {0}...", row.VersionDisplay));
                     row.Status = "Applying";
-                    this.dgvUpdates.Rows[totalAppliedPatches].Selected = true;
+                    if (rowIndex >= 0)
+                        this.dgvUpdates.Rows[rowIndex].Selected = true;
 
                     RunSQL(row.Version, localDownloadFile);
 

@@ -47,6 +47,7 @@ namespace AutoUpdate2
 
             try
             {
+                zipFile.Dispose();
                 zipFile = ZipFile.Read(downloadDestination);
                 zipFile.ExtractProgress += zipFile_ExtractProgress;
                 ResetApplyProgressBar(zipFile.Entries.Count, "Extracting files...");
@@ -192,7 +193,7 @@ namespace AutoUpdate2
                                AppContext.ApplicationPath,
                                CopyFolderCaller.ThirdPartyFilesUpdate);
 
-                    _availableDBUpdates.Clear();
+                    _availableThirdPartyUpdates.Clear();
                     Application.DoEvents();
                 }
             }
@@ -389,6 +390,7 @@ namespace AutoUpdate2
 
             try
             {
+                Logger.IndentLevel++;
                 fileToDownload = "Updates\\AutoUpdate\\AutoUpdate2.exe";
                 hqFilePath = Path.Combine(AppContext.ApplicationPath, "AutoUpdate2.exe");
 

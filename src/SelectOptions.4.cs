@@ -336,6 +336,7 @@ namespace AutoUpdate2
                         //prompt if anybody is connected to db
                         DisplayConnectedUser dcu = new DisplayConnectedUser(result);
                         DialogResult dr = dcu.ShowDialog();
+                        dcu.Dispose();
                         if (dr == DialogResult.Abort || dr == DialogResult.Cancel)
                             return;
                     }

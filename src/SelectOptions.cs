@@ -223,7 +223,7 @@ namespace AutoUpdate2
                 // Download the files that are needed (AWS supporting DLLs)
                 MessageBox.Show("AWS support files are not found in local installation.\n\nAutoUpdate will attempt to download the files now. Please be patient.", "AutoUpdate", MessageBoxButtons.OK, MessageBoxIcon.Information);
 
-                string awsDLL_DownloadBaseURL = "http://updates.example/downloads/apps/POS/";
+                string awsDLL_DownloadBaseURL = "https://updates.example/downloads/apps/POS/";
                 DownloaderHTTP awsDownloader = new DownloaderHTTP(awsDLL_DownloadBaseURL, "", "");
                 awsDownloader.ResponseTimeout = 120;
                 awsDownloader.ActionTimeout = 300;
@@ -236,7 +236,7 @@ namespace AutoUpdate2
                 }
                 catch (Exception)
                 {
-                    string message = string.Format("Could not download AWS support files. Cannot use Mirror 3.\n\nPlease download the file manually from following locations, unzip to POS location and then restart AutoUpdate.\n\nhttp://updates.example/downloads/apps/POS/AutoUpdate_AWSDLL.zip\n\nClick CTRL+C to copy this message and paste into Notepad to copy the locations.");
+                    string message = string.Format("Could not download AWS support files. Cannot use Mirror 3.\n\nPlease download the file manually from following locations, unzip to POS location and then restart AutoUpdate.\n\nhttps://updates.example/downloads/apps/POS/AutoUpdate_AWSDLL.zip\n\nClick CTRL+C to copy this message and paste into Notepad to copy the locations.");
                     Program.ShowMessage(message, MessageBoxIcon.Warning);
                 }
             }
@@ -674,6 +674,7 @@ namespace AutoUpdate2
 
                 Logger.LogToFile("Waiting for script completion...");
                 proc.WaitForExit();
+                proc.Close();
 
                 Logger.LogToFile("Script run complete.");
 
@@ -737,6 +738,7 @@ namespace AutoUpdate2
 
                 Logger.LogToFile("Waiting for script completion...");
                 proc.WaitForExit();
+                proc.Close();
 
                 Logger.LogToFile("Script run complete.");
 
@@ -773,6 +775,7 @@ namespace AutoUpdate2
                 return false;
 
             object psKeyValue = psKey.GetValue("Install");
+            psKey.Close();
 
             if (psKeyValue.ToString().Trim() == "1")
                 return true;
@@ -844,6 +847,7 @@ namespace AutoUpdate2
             RegistryKey psKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\PowerShell\1\PowerShellEngine");
 
             object version = psKey.GetValue("PowerShellVersion");
+            psKey.Close();
 
             return version.ToString().Trim();
         }

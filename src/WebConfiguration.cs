@@ -23,7 +23,7 @@ namespace AutoUpdate2
             int checkSWVersion = string.Compare(cSWVersion, "001047000", true, CultureInfo.InvariantCulture);
             if (checkSWVersion < 0)
             {
-                webDBConnectionString = AppContext.CurrentConfiguration.ConnectionStrings.ConnectionStrings["WEBDB"].ToString();
+                webDBConnectionString = AppContext.CurrentConfiguration.ConnectionStrings.ConnectionStrings["WEBDB"]?.ToString();
             }
             else
             {
@@ -46,7 +46,7 @@ namespace AutoUpdate2
                 }
                 else
                 {
-                    webDBConnectionString = AppContext.CurrentConfiguration.ConnectionStrings.ConnectionStrings["WEBDB"].ToString();
+                    webDBConnectionString = AppContext.CurrentConfiguration.ConnectionStrings.ConnectionStrings["WEBDB"]?.ToString();
                 }
             }
             return webDBConnectionString;

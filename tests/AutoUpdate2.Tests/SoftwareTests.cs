@@ -71,7 +71,7 @@ namespace AutoUpdate2.Tests
                 Assert.Equal("2", ui.Text("lblApplicableTPUpdateCount"));
                 AutoUpdateCollection.ThirdPartyFileListRow row = (AutoUpdateCollection.ThirdPartyFileListRow)ui.Get<DataTable>("_availableThirdPartyUpdates").Rows[0];
                 Assert.Equal(new DateTime(2026, 10, 1, 9, 30, 0), row.CreatedOn);
-                Assert.Equal(new DateTime(2026, 10, 2, 10, 30, 0), row.LastModifiedOn);
+                Assert.Equal(new DateTime(2026, 10, 2, 14, 30, 0), row.LastModifiedOn);
             });
 
             Assert.True(File.Exists(Path.Combine(AppContext.ApplicationTempPath, "ThirdPartyAssemblies.lst")));
@@ -112,11 +112,11 @@ namespace AutoUpdate2.Tests
                 ui.Click("btnCheckTPUpdates");
                 ui.Click("btnDownloadTP");
 
-                Assert.Equal(new[] { "Downloaded", "Downloaded" }, ui.Get<DataTable>("_availableThirdPartyUpdates").Rows.Cast<DataRow>().Select(r => r["Status"]));
+                Assert.Empty(ui.Get<DataTable>("_availableThirdPartyUpdates").Rows);
             });
 
             Assert.Equal("Tordarix.Printing 2.4", File.ReadAllText(Path.Combine(pos, "Tordarix.Printing.dll")).Trim());
-            Assert.Equal(new DateTime(2026, 10, 2, 10, 30, 0), File.GetLastWriteTime(Path.Combine(pos, "Tordarix.Printing.dll")));
+            Assert.Equal(new DateTime(2026, 10, 2, 14, 30, 0), File.GetLastWriteTime(Path.Combine(pos, "Tordarix.Printing.dll")));
             Assert.Equal(new DateTime(2026, 9, 2, 9, 30, 0), File.GetLastWriteTime(Path.Combine(pos, "Tordarix.Scales.dll")));
             Assert.Empty(Directory.GetFiles(AppContext.DownloadedThirdPartyAssembliesPathLoose));
             Assert.Contains(ui.Messages, m => m.StartsWith("Dependency file copying is about to start."));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using AutoUpdate2.SQL;
 using Xunit;
@@ -49,11 +50,19 @@ namespace AutoUpdate2.Tests
         [InlineData("VeldeBex.Config", "VeldeBex.config file is missing. AutoUpdate cannot proceed.")]
         [InlineData("NPOS.version", "NPOS.version file is missing. AutoUpdate cannot proceed.")]
         [InlineData("POSLiteSQL", "Local database connection configuration is not found. Cannot proceed.")]
+        [InlineData("<add name=\"POSLiteSQL\"", "Local database connection configuration is not found. Cannot proceed.")]
+        [InlineData("<add name=\"WEBDB\"", "Web database connection configuration is not found. Cannot proceed.")]
         public void Start_WithoutItsConfiguration_Stops(string missing, string message)
         {
             string pos = Pos.Install();
+            string config = Path.Combine(pos, "VeldeBex.Config");
             if (missing == "POSLiteSQL")
-                File.WriteAllText(Path.Combine(pos, "VeldeBex.Config"), File.ReadAllText(Path.Combine(pos, "VeldeBex.Config")).Replace("Data Source=127.0.0.1," + Pos.SqlPort + ";Initial Catalog=NPOS;User ID=sa;Password=pos", ""));
+                File.WriteAllText(config, File.ReadAllText(config).Replace("Data Source=127.0.0.1," + Pos.SqlPort + ";Initial Catalog=NPOS;User ID=sa;Password=pos", ""));
+            else if (missing.StartsWith("<"))
+            {
+                File.WriteAllLines(config, File.ReadAllLines(config).Where(line => !line.Contains(missing)));
+                Pos.Execute("NPOS", "DELETE FROM WebDBConfiguration");
+            }
             else
                 File.Delete(Path.Combine(pos, missing));
             Ui ui = new Ui();
