@@ -532,7 +532,6 @@ namespace AutoUpdate2
             }
             catch (Exception ex)
             {
-                Logger.LogError(ex);
                 Program.ShowException("Error occured while reading available patches.", ex);
             }
             finally
