@@ -96,13 +96,13 @@ namespace AutoUpdate2
             // CommonApplicationData is machine-wide rather than per user (for example
             // C:\ProgramData). The temp and log folders are then shared by all users, e.g.
             // C:\ProgramData\TORDARIX\AutoUpdate2.
-            string winUserProfilePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            string commonAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             AppContext.ApplicationTempPath = Path.Combine(
-                winUserProfilePath,
+                commonAppDataPath,
                 "TORDARIX\\AutoUpdate2");
 
             AppContext.ApplicationLogPath = Path.Combine(
-                winUserProfilePath,
+                commonAppDataPath,
                 "TORDARIX\\Logs");
 
             AppContext.DownloadedDBUpdatesPath = Path.Combine(

@@ -102,7 +102,7 @@ namespace AutoUpdate2
             this.txtPatchDescription = new System.Windows.Forms.TextBox();
             this.bsCustomPatch = new System.Windows.Forms.BindingSource(this.components);
             this.label13 = new System.Windows.Forms.Label();
-            this.gdvPatches = new System.Windows.Forms.DataGridView();
+            this.dgvPatches = new System.Windows.Forms.DataGridView();
             this.selectedDataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewCheckBoxColumn();
             this.patchNameDataGridViewTextBoxColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.mandatoryDataGridViewTextBoxColumn = new System.Windows.Forms.DataGridViewCheckBoxColumn();
@@ -143,7 +143,7 @@ namespace AutoUpdate2
             this.labelUserModeStatus = new System.Windows.Forms.Label();
             this.labelUserMode = new System.Windows.Forms.Label();
             this.lnkSnapshotIsolationEnable = new System.Windows.Forms.LinkLabel();
-            this.lblSSrtIsn = new System.Windows.Forms.Label();
+            this.lblSnapshotIsolationStatus = new System.Windows.Forms.Label();
             this.label39 = new System.Windows.Forms.Label();
             this.lnkLicServiceStartStop = new System.Windows.Forms.LinkLabel();
             this.lblLICsServiceRunningStatus = new System.Windows.Forms.Label();
@@ -181,7 +181,7 @@ namespace AutoUpdate2
             ((System.ComponentModel.ISupportInitialize)(this.dgvTP)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.bsThirdPartyFileList)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.bsCustomPatch)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.gdvPatches)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.dgvPatches)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.nudTimeout)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.bsFileList)).BeginInit();
             this.SuspendLayout();
@@ -1053,7 +1053,7 @@ namespace AutoUpdate2
             // 
             this.tpApplyPatch.Controls.Add(this.txtPatchDescription);
             this.tpApplyPatch.Controls.Add(this.label13);
-            this.tpApplyPatch.Controls.Add(this.gdvPatches);
+            this.tpApplyPatch.Controls.Add(this.dgvPatches);
             this.tpApplyPatch.Location = new System.Drawing.Point(4, 22);
             this.tpApplyPatch.Name = "tpApplyPatch";
             this.tpApplyPatch.Padding = new System.Windows.Forms.Padding(3);
@@ -1089,25 +1089,25 @@ namespace AutoUpdate2
             this.label13.TabIndex = 1;
             this.label13.Text = "Description:";
             // 
-            // gdvPatches
+            // dgvPatches
             // 
-            this.gdvPatches.AllowUserToAddRows = false;
-            this.gdvPatches.AllowUserToDeleteRows = false;
-            this.gdvPatches.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
-            this.gdvPatches.AutoGenerateColumns = false;
-            this.gdvPatches.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            this.gdvPatches.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
+            this.dgvPatches.AllowUserToAddRows = false;
+            this.dgvPatches.AllowUserToDeleteRows = false;
+            this.dgvPatches.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right)));
+            this.dgvPatches.AutoGenerateColumns = false;
+            this.dgvPatches.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            this.dgvPatches.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
             this.selectedDataGridViewTextBoxColumn1,
             this.patchNameDataGridViewTextBoxColumn,
             this.mandatoryDataGridViewTextBoxColumn,
             this.UpdateStatus});
-            this.gdvPatches.DataSource = this.bsCustomPatch;
-            this.gdvPatches.Location = new System.Drawing.Point(6, 6);
-            this.gdvPatches.Name = "gdvPatches";
-            this.gdvPatches.RowHeadersVisible = false;
-            this.gdvPatches.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
-            this.gdvPatches.Size = new System.Drawing.Size(604, 290);
-            this.gdvPatches.TabIndex = 0;
+            this.dgvPatches.DataSource = this.bsCustomPatch;
+            this.dgvPatches.Location = new System.Drawing.Point(6, 6);
+            this.dgvPatches.Name = "dgvPatches";
+            this.dgvPatches.RowHeadersVisible = false;
+            this.dgvPatches.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            this.dgvPatches.Size = new System.Drawing.Size(604, 290);
+            this.dgvPatches.TabIndex = 0;
             // 
             // selectedDataGridViewTextBoxColumn1
             // 
@@ -1178,7 +1178,7 @@ namespace AutoUpdate2
             this.tpTools.Controls.Add(this.label22);
             this.tpTools.Controls.Add(this.pnlDatabaseMode);
             this.tpTools.Controls.Add(this.lnkSnapshotIsolationEnable);
-            this.tpTools.Controls.Add(this.lblSSrtIsn);
+            this.tpTools.Controls.Add(this.lblSnapshotIsolationStatus);
             this.tpTools.Controls.Add(this.label39);
             this.tpTools.Controls.Add(this.lnkLicServiceStartStop);
             this.tpTools.Controls.Add(this.lblLICsServiceRunningStatus);
@@ -1546,14 +1546,14 @@ namespace AutoUpdate2
             this.lnkSnapshotIsolationEnable.Text = "ON";
             this.lnkSnapshotIsolationEnable.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnkSnapshotIsolationEnable_LinkClicked);
             // 
-            // lblSSrtIsn
+            // lblSnapshotIsolationStatus
             // 
-            this.lblSSrtIsn.AutoSize = true;
-            this.lblSSrtIsn.Location = new System.Drawing.Point(145, 78);
-            this.lblSSrtIsn.Name = "lblSSrtIsn";
-            this.lblSSrtIsn.Size = new System.Drawing.Size(20, 13);
-            this.lblSSrtIsn.TabIndex = 9;
-            this.lblSSrtIsn.Text = "OFF";
+            this.lblSnapshotIsolationStatus.AutoSize = true;
+            this.lblSnapshotIsolationStatus.Location = new System.Drawing.Point(145, 78);
+            this.lblSnapshotIsolationStatus.Name = "lblSnapshotIsolationStatus";
+            this.lblSnapshotIsolationStatus.Size = new System.Drawing.Size(20, 13);
+            this.lblSnapshotIsolationStatus.TabIndex = 9;
+            this.lblSnapshotIsolationStatus.Text = "OFF";
             // 
             // label39
             // 
@@ -1671,7 +1671,7 @@ namespace AutoUpdate2
             ((System.ComponentModel.ISupportInitialize)(this.dgvTP)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.bsThirdPartyFileList)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.bsCustomPatch)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.gdvPatches)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.dgvPatches)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.nudTimeout)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.bsFileList)).EndInit();
             this.pnlTop.ResumeLayout(false);

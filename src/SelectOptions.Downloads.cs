@@ -576,9 +576,9 @@ namespace AutoUpdate2
 
                 try
                 {
-                    bool autoUpdateVersionHQ = IsNewAutoUpdateAvailable();
+                    bool isNewAutoUpdateAvailable = IsNewAutoUpdateAvailable();
 
-                    if (autoUpdateVersionHQ)
+                    if (isNewAutoUpdateAvailable)
                     {
                         DialogResult dr = Program.ShowMessage("A new version of Auto Update utility is available. Do you want to download it now?",
                                             MessageBoxIcon.Question,
@@ -958,8 +958,8 @@ namespace AutoUpdate2
                 if (_downloader == null)
                     rbtnFTPMirror2.Checked = true;
 
-                _downloader.DownloadProgress -= _ftpComponent_DownloadProgress;
-                _downloader.DownloadProgress += _ftpComponent_DownloadProgress;
+                _downloader.DownloadProgress -= _downloader_DownloadProgress;
+                _downloader.DownloadProgress += _downloader_DownloadProgress;
 
                 lblCurrentFTPHostInUse.Text = _downloader.HostInUse;
 

@@ -43,7 +43,7 @@ namespace AutoUpdate2
             }
         }
 
-        private void _ftpComponent_DownloadProgress(object sender, ProgressEventArgs e)
+        private void _downloader_DownloadProgress(object sender, ProgressEventArgs e)
         {
             try
             {
@@ -324,8 +324,8 @@ namespace AutoUpdate2
 
                     // Excludes this tool's own connection, or the count would never reach zero.
                     bool ignoreAutoUpdate = true;
-                    bool consider2WaySync = false;
-                    DataTable result = GetConnectedUsersAndApplications(ignoreAutoUpdate, consider2WaySync);
+                    bool ignoreVeldeBexScheduler = false;
+                    DataTable result = GetConnectedUsersAndApplications(ignoreAutoUpdate, ignoreVeldeBexScheduler);
 
                     Logger.LogToFile(string.Format("Total connected users and applications: {0}.", result.Rows.Count));
 
@@ -499,7 +499,7 @@ namespace AutoUpdate2
             {
                 _DAL.EnableSnapshotIsolationWithReadcommited();
                 MessageBox.Show("Snapshot isolation successfully enabled.", "Snapshot Isolation", MessageBoxButtons.OK);
-                lblSSrtIsn.Text = "ON";
+                lblSnapshotIsolationStatus.Text = "ON";
                 // Hidden after success so the action is not offered twice. On failure the label
                 // and link stay unchanged.
                 lnkSnapshotIsolationEnable.Visible = false;

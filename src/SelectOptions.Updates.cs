@@ -308,13 +308,13 @@ namespace AutoUpdate2
                 bool isSnapIsoEnabled = _DAL.IsDBSnapshotIsolationEnabled();
                 if (isSnapIsoEnabled)
                 {
-                    lblSSrtIsn.Text = "ON";
+                    lblSnapshotIsolationStatus.Text = "ON";
                     lnkSnapshotIsolationEnable.Visible = false;
                 }
                 else
                 {
                     lnkSnapshotIsolationEnable.Text = "ON";
-                    lblSSrtIsn.Text = "OFF";
+                    lblSnapshotIsolationStatus.Text = "OFF";
                     lnkSnapshotIsolationEnable.Enabled = true;
                 }
 
@@ -566,12 +566,12 @@ namespace AutoUpdate2
 
                     Directory.CreateDirectory(patchFilePath);
 
-                    byte[] thisPath = (byte[])_DAL.GetUninstalledCustomPatchData_Local(patch.PatchId).Tables[0].Rows[0]["DataFile"];
+                    byte[] patchData = (byte[])_DAL.GetUninstalledCustomPatchData_Local(patch.PatchId).Tables[0].Rows[0]["DataFile"];
 
                     zipFilePath = Path.Combine(patchFilePath, patch.PatchId + ".zip");
 
                     Logger.LogToFile(string.Format("Creating zip {0} to {1}.", zipFilePath, patchFilePath));
-                    WriteToZipFile(thisPath, zipFilePath);
+                    WriteToZipFile(patchData, zipFilePath);
 
                     Logger.LogToFile(string.Format("Extracting zip {0} to {1}.", zipFilePath, patchFilePath));
                     Unzip(zipFilePath, patchFilePath, ExtractExistingFileAction.OverwriteSilently);

@@ -136,7 +136,7 @@ namespace AutoUpdate2
         private System.Windows.Forms.TabPage tpApplyPatch;
         private System.Windows.Forms.Label label13;
         private System.Windows.Forms.TextBox txtPatchDescription;
-        private System.Windows.Forms.DataGridView gdvPatches;
+        private System.Windows.Forms.DataGridView dgvPatches;
         private System.Windows.Forms.TabPage tpTools;
         private System.Windows.Forms.Label lblDatabase;
         private System.Windows.Forms.Label label37;
@@ -196,7 +196,7 @@ namespace AutoUpdate2
         private System.Windows.Forms.DataGridViewTextBoxColumn cPDataGridViewTextBoxColumn;
         private System.Windows.Forms.DataGridViewTextBoxColumn versionDisplayDataGridViewTextBoxColumn;
         private System.Windows.Forms.DataGridViewCheckBoxColumn selectedDataGridViewTextBoxColumn;
-        private System.Windows.Forms.Label lblSSrtIsn;
+        private System.Windows.Forms.Label lblSnapshotIsolationStatus;
         private System.Windows.Forms.RadioButton rbtnFTPMirror3;
         private System.Windows.Forms.Label lblSW_xOfy_Text;
         private System.Windows.Forms.Label lblTP_xOfy_Text;

@@ -310,8 +310,8 @@ namespace AutoUpdate2.SQL
         /// </summary>
         public void UpdateMailStatus()
         {
-            string uplerr = "UPDATE ErrorTracer SET IsMailed = 1";
-            RunLoggedExecuteNonQuery_Local(uplerr);
+            string updateSQL = "UPDATE ErrorTracer SET IsMailed = 1";
+            RunLoggedExecuteNonQuery_Local(updateSQL);
         }
 
         public void GetSiteName(out string parentName, out string siteName)

@@ -44,7 +44,7 @@ namespace AutoUpdate2.Tests
                 AddPatch(3, "OldFix", 30, 0, "DBPatch.sql", "SELECT 1");
                 ui.Click("btnCheckForPatches");
 
-                DataGridView grid = ui.Get<DataGridView>("gdvPatches");
+                DataGridView grid = ui.Get<DataGridView>("dgvPatches");
                 Assert.Equal(new[] { "ReceiptFix" }, grid.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[1].Value)));
                 Assert.Equal("Patch ReceiptFix", ui.Text("txtPatchDescription"));
             });

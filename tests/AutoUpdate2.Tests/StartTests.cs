@@ -39,7 +39,7 @@ namespace AutoUpdate2.Tests
                 Assert.Equal(AppContext.DownloadedDBUpdatesPath, ui.Text("txtDBUpdatePath"));
                 Assert.Equal(AppContext.ScriptRunOutputPath, ui.Text("txtScriptRunOutputPath"));
                 Assert.Equal(600, ui.Get<NumericUpDown>("nudTimeout").Value);
-                Assert.Equal("OFF", ui.Text("lblSSrtIsn"));
+                Assert.Equal("OFF", ui.Text("lblSnapshotIsolationStatus"));
                 Assert.Equal("MULTI_USER", ui.Text("labelUserModeStatus"));
             });
 

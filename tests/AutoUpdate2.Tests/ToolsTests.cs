@@ -91,13 +91,13 @@ namespace AutoUpdate2.Tests
             ui.Run(() =>
             {
                 ShowTools(ui);
-                Assert.Equal("OFF", ui.Text("lblSSrtIsn"));
+                Assert.Equal("OFF", ui.Text("lblSnapshotIsolationStatus"));
                 Assert.True(ui.Get<LinkLabel>("lnkSnapshotIsolationEnable").Visible);
                 ui.ClickLink("lnkSnapshotIsolationEnable");
-                Assert.Equal("ON", ui.Text("lblSSrtIsn"));
+                Assert.Equal("ON", ui.Text("lblSnapshotIsolationStatus"));
                 ui.Get<TabControl>("tabControl1").SelectedIndex = (int)TabType.DatabaseUpdate;
                 ShowTools(ui);
-                Assert.Equal("ON", ui.Text("lblSSrtIsn"));
+                Assert.Equal("ON", ui.Text("lblSnapshotIsolationStatus"));
                 Assert.False(ui.Get<LinkLabel>("lnkSnapshotIsolationEnable").Visible);
             });
 
