@@ -70,7 +70,7 @@ namespace AutoUpdate2
         {
             try
             {
-                if (string.IsNullOrEmpty((_sender)) || string.IsNullOrEmpty((_receiver)))
+                if (string.IsNullOrEmpty(_sender) || string.IsNullOrEmpty(_receiver))
                     throw new Exception("Sender and reciever not properly configured for sending backup error mail.");
 
                 MailMessage mail = new MailMessage(_sender, _receiver);

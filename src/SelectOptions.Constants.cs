@@ -4,7 +4,6 @@ using Ionic.Zip;
 using AutoUpdate2.SQL;
 using System.Net.NetworkInformation;
 using Microsoft.Practices.EnterpriseLibrary.Data.Sql;
-using DbTransaction = Microsoft.Practices.EnterpriseLibrary.Data.Sql.SqlDatabase;
 using AutoUpdate2.Common;
 using System.Transactions;
 using Amazon;
@@ -21,7 +20,7 @@ namespace AutoUpdate2
         /// Version of this updater itself, held as a decimal so it can be compared numerically
         /// rather than as text.
         /// </summary>
-        const decimal AUTO_UPDATE_VERSION = (decimal)0.8;
+        const decimal AUTO_UPDATE_VERSION = 8.0m;
         
         /// <summary>
         /// Identifies which step started a download, so one shared download path can tell the

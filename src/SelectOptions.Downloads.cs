@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Diagnostics;
 using Ionic.Zip;
-using GDAL = Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Configuration;
 using System.ServiceProcess;
 
@@ -276,7 +275,7 @@ namespace AutoUpdate2
                             continue;
                         }
 
-                        if (autoUpdateVersionNumber > 8.0m)
+                        if (autoUpdateVersionNumber > AUTO_UPDATE_VERSION)
                         {
                             continue;
                         }
@@ -375,7 +374,7 @@ namespace AutoUpdate2
 
                 autoUpdateVersionHQ = ReadAutoUpdateVersion(hqFilePath);
 
-                return (autoUpdateVersionHQ > 8.0m);
+                return (autoUpdateVersionHQ > AUTO_UPDATE_VERSION);
             }
             finally
             {
@@ -654,7 +653,7 @@ namespace AutoUpdate2
             try
             {
                 _autoUpdateIsBusy = true;
-                ShowTab(0); // Showing Update Database tab page
+                ShowTab((int)TabType.DatabaseUpdate);
 
                 pnlDBUpdateDescription.Enabled = false;
                 ChangeTabPagesEnabledState(tpUpdateDatabase.Name, false);
@@ -711,7 +710,7 @@ namespace AutoUpdate2
 
             if (_sw_db_Mismatch)
             {
-                ShowTab(1);
+                ShowTab((int)TabType.SoftwareUpdate);
                 btnDownloadSW.PerformClick();
             }
 
@@ -771,7 +770,7 @@ namespace AutoUpdate2
             btnCheckTPUpdates.PerformClick();
             if (_availableThirdPartyUpdates.Rows.Count > 0)
             {
-                ShowTab(2);
+                ShowTab((int)TabType.ThirdPartyUpdate);
                 btnDownloadTP.PerformClick();
             }
         }

@@ -47,10 +47,10 @@ namespace AutoUpdate2
         {
             try
             {
-                // Both sides are cast to decimal so the fraction keeps its precision. A zero total
+                // BytesDownloaded is cast to decimal so the fraction keeps its precision. A zero total
                 // throws DivideByZeroException, which the empty catch absorbs, so the bar simply
                 // does not move for that event.
-                decimal currPercent = (decimal)e.BytesDownloaded / (decimal)e.BytesToDownload;
+                decimal currPercent = (decimal)e.BytesDownloaded / e.BytesToDownload;
                 
                 // Caps the bar at 100 when more bytes arrive than were announced.
                 if (e.BytesDownloaded >= e.BytesToDownload)
@@ -451,12 +451,10 @@ namespace AutoUpdate2
         private bool CheckForMigrationPatch(out string migrationPatchFileName)
         {
             //with current data version find for migration patch in the server
-            string currentDBDataVersion = _dataVersion;
-
             migrationPatchFileName = string.Empty;
 
             //if version no [4,5,6] is 0 i.e 1.0x.x then files exist in updates/migration
-            if (currentDBDataVersion.Substring(3, 3).StartsWith("0"))
+            if (_dataVersion.Substring(3, 3).StartsWith("0"))
             {
                 //filename formation for updates/migration = 001021000_001051100.sql
                 //search for string starting with 001021000_
@@ -468,7 +466,7 @@ namespace AutoUpdate2
                 foreach (string file in fileList)
                 {
                     //fileName = 001021000_001051100.sql
-                    if (file.StartsWith(currentDBDataVersion + "_"))
+                    if (file.StartsWith(_dataVersion + "_"))
                     {
                         migrationPatchFileName = file;
                         return true;
@@ -605,8 +603,7 @@ namespace AutoUpdate2
 
                     ShowStatus(string.Format("Identify database patches to update upto cut-off version..."));
                     //Get Patch Info
-                    AutoUpdateCollection.UpdateListDataTable updateInTempFolder = GetUpdatesTable(destinationDownloadPath, true);
-                    _availableDBUpdates = updateInTempFolder;
+                    _availableDBUpdates = GetUpdatesTable(destinationDownloadPath, true);
 
                     //load to grid
                     if (_availableDBUpdates.Rows.Count > 0)
@@ -699,9 +696,7 @@ namespace AutoUpdate2
                         // The script error is replaced by a message that points to the log file.
                         // The caller's handler shows it, and the version refresh after this block
                         // is skipped.
-                        Exception exception = new Exception(string.Format("Errors were encountered while running migration patch '{0}'. Please see the log file for detail.", migrationPatchFileName));
-
-                        throw exception;
+                        throw new Exception(string.Format("Errors were encountered while running migration patch '{0}'. Please see the log file for detail.", migrationPatchFileName));
                     }
 
                     //If Code is success then Inform user that migration script applied successfully
@@ -711,10 +706,8 @@ namespace AutoUpdate2
                 }
                 else
                 {
-                    string currentDBDataVersion = "";
-                    currentDBDataVersion = _dataVersion;
                     //if version no [4,5,6] is 0 i.e 1.0x.x then files exist in updates/migration
-                    if (currentDBDataVersion.Substring(3, 3).StartsWith("0"))
+                    if (_dataVersion.Substring(3, 3).StartsWith("0"))
                     {
                     // A zero-range version with no migration patch returns here, skipping the
                     // version refresh at the end.

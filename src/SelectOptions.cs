@@ -349,15 +349,15 @@ namespace AutoUpdate2
             _applicationPath = AppContext.ApplicationPath;
             _tempPath = Path.Combine(_applicationPath, "Temp\\ServerUpdate");
 
-            lblAutoUpdate2Version.Text = 8.0M.ToString();
+            lblAutoUpdate2Version.Text = AUTO_UPDATE_VERSION.ToString();
 
             if (_sw_db_Mismatch == true)
             {
-                ShowTab(1);
+                ShowTab((int)TabType.SoftwareUpdate);
             }
             else
             {
-                ShowTab(0);
+                ShowTab((int)TabType.DatabaseUpdate);
             }
         }
 
@@ -494,9 +494,6 @@ namespace AutoUpdate2
                 Logger.LogToFile(string.Format(cmdNonSystemProcesses));
 
                 DataSet ds = _DAL.GetDataSet(cmdNonSystemProcesses);
-
-                Process currentProcess = Process.GetCurrentProcess();
-                int updaterProcessId = currentProcess.Id;
 
                 DataRow[] conectedRows = ds.Tables[0].Select("HostName <> '" + Environment.MachineName + "'");
                 DataRow[] anotherProcessRows = ds.Tables[0].Select("HostName = '" + Environment.MachineName + "'");
@@ -688,8 +685,7 @@ namespace AutoUpdate2
                 else
                 {
                     Logger.LogToFile("Script completed with ERRORS.");
-                    Exception exSQL = new Exception("Errors were encountered while running the script. Please see the log file for detail.");
-                    throw exSQL;
+                    throw new Exception("Errors were encountered while running the script. Please see the log file for detail.");
                 }
             }
             finally
@@ -752,8 +748,7 @@ namespace AutoUpdate2
                 {
                     Logger.LogToFile("Script completed with ERRORS.");
 
-                    Exception exSQL = new Exception("Errors were encountered while running the script. Please see the log file for detail.");
-                    throw exSQL;
+                    throw new Exception("Errors were encountered while running the script. Please see the log file for detail.");
                 }
             }
             finally

@@ -398,7 +398,7 @@ namespace AutoUpdate2.SQL
                 try
                 {
                     Logger.IndentLevel++;
-                    Logger.LogToFile((sqlText));
+                    Logger.LogToFile(sqlText);
                     DbCommand cmd = POSDB.GetSqlStringCommand(sqlText);
                     cmd.CommandTimeout = _commandTimeout;
                     POSDB.ExecuteNonQuery(cmd);
@@ -520,7 +520,7 @@ namespace AutoUpdate2.SQL
                 try
                 {
                     Logger.IndentLevel++;
-                    Logger.LogToFile((sqlText));
+                    Logger.LogToFile(sqlText);
                     DbCommand cmd = WebDB.GetSqlStringCommand(sqlText);
                     cmd.CommandTimeout = _commandTimeout;
                     WebDB.ExecuteNonQuery(cmd);
@@ -575,18 +575,12 @@ namespace AutoUpdate2.SQL
         /// </summary>
         private string BuildNewDatabaseConnectionStringOnSameServer(string targetDatabaseName)
         {
-            string targetModeDataSource, targetModeUserID, targetModePassword, targetModelInitialCatalog;
             SqlConnectionStringBuilder sourceConnectionStringBuilder = new SqlConnectionStringBuilder(AppContext.ConnectionString);
-            targetModeDataSource = sourceConnectionStringBuilder.DataSource;
-            targetModeUserID = sourceConnectionStringBuilder.UserID;
-            targetModePassword = sourceConnectionStringBuilder.Password;
-            targetModelInitialCatalog = sourceConnectionStringBuilder.InitialCatalog;
-
 
             SqlConnectionStringBuilder targetConnectionStringBuilder = new SqlConnectionStringBuilder();
-            targetConnectionStringBuilder.DataSource = targetModeDataSource;
-            targetConnectionStringBuilder.UserID = targetModeUserID;
-            targetConnectionStringBuilder.Password = targetModePassword;
+            targetConnectionStringBuilder.DataSource = sourceConnectionStringBuilder.DataSource;
+            targetConnectionStringBuilder.UserID = sourceConnectionStringBuilder.UserID;
+            targetConnectionStringBuilder.Password = sourceConnectionStringBuilder.Password;
             targetConnectionStringBuilder.InitialCatalog = targetDatabaseName;
 
             return targetConnectionStringBuilder.ConnectionString;
