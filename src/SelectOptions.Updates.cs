@@ -376,15 +376,15 @@ namespace AutoUpdate2
             this.pnlSystemBusy.Visible = true;
             string updateListRemoteFile;
             string updateListLocalFile;
-            bool last3Char;
+            bool isZeroRangeVersion;
 
-            // get last 3 char of data version
-            last3Char = this._dataVersion.Substring(3, 3).StartsWith("0");
+            // minor part of the data version starts with 0, i.e. 1.0x.x
+            isZeroRangeVersion = this._dataVersion.Substring(3, 3).StartsWith("0");
 
             Logger.LogToFile(string.Format("Downloading update list..."));
             ShowStatus(string.Format("Downloading update list..."));
 
-            if (last3Char)
+            if (isZeroRangeVersion)
             {
                 updateListRemoteFile = "Updates\\Updates.lst";
                 updateListLocalFile = Path.Combine(AppContext.ApplicationTempPath, "Updates.lst");
