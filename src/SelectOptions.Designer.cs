@@ -95,7 +95,7 @@ namespace AutoUpdate2
             this.dgvTP = new System.Windows.Forms.DataGridView();
             this.dataGridViewTextBoxColumn1 = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.dataGridViewTextBoxColumn2 = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.Size = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.sizeDisplayDataGridViewTextBoxColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.Status = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.bsThirdPartyFileList = new System.Windows.Forms.BindingSource(this.components);
             this.tpApplyPatch = new System.Windows.Forms.TabPage();
@@ -1001,7 +1001,7 @@ namespace AutoUpdate2
             this.dgvTP.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
             this.dataGridViewTextBoxColumn1,
             this.dataGridViewTextBoxColumn2,
-            this.Size,
+            this.sizeDisplayDataGridViewTextBoxColumn,
             this.Status});
             this.dgvTP.DataSource = this.bsThirdPartyFileList;
             this.dgvTP.Location = new System.Drawing.Point(6, 6);
@@ -1028,13 +1028,13 @@ namespace AutoUpdate2
             this.dataGridViewTextBoxColumn2.ReadOnly = true;
             this.dataGridViewTextBoxColumn2.Width = 130;
             // 
-            // Size
+            // sizeDisplayDataGridViewTextBoxColumn
             // 
-            this.Size.DataPropertyName = "SizeDisplay";
-            this.Size.HeaderText = "Size";
-            this.Size.Name = "Size";
-            this.Size.ReadOnly = true;
-            this.Size.Width = 80;
+            this.sizeDisplayDataGridViewTextBoxColumn.DataPropertyName = "SizeDisplay";
+            this.sizeDisplayDataGridViewTextBoxColumn.HeaderText = "Size";
+            this.sizeDisplayDataGridViewTextBoxColumn.Name = "sizeDisplayDataGridViewTextBoxColumn";
+            this.sizeDisplayDataGridViewTextBoxColumn.ReadOnly = true;
+            this.sizeDisplayDataGridViewTextBoxColumn.Width = 80;
             // 
             // Status
             // 
